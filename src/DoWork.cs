@@ -14,10 +14,10 @@ namespace Checksum
             using (BinaryReader reader = new BinaryReader(File.Open(filepath, FileMode.Open)))
             {
                 //Check all the blocks until final position.
-                for (int i = 0; i < size; i = i + 20)
+                for (int i = 0; i + 4 <= size; i = i + 20)
                 {
-                    // Offsets run 0, 20, 40 and on while below size, so a 45-byte file sums the
-                    // Int32 values at 0, 20 and 40.
+                    // Offsets run 0, 20, 40 and on while four bytes remain below size, so a 45-byte
+                    // file sums the Int32 values at 0, 20 and 40, and a 42-byte file those at 0 and 20.
                     reader.BaseStream.Seek(i, SeekOrigin.Begin);
                     // ReadInt32 reads four bytes little-endian and throws EndOfStreamException if
                     // fewer than four bytes remain past the offset.
@@ -55,7 +55,7 @@ namespace Checksum
         //Return true if current checksum is the same as the calculated.
         public static bool CheckSumExist(string filepath)
         {
-            if(GetCurrentSum(filepath) == CalculateSum(filepath, GetFileSize(filepath)))
+            if(GetFileSize(filepath) >= 4 && GetCurrentSum(filepath) == CalculateSum(filepath, GetFileSize(filepath) - 4))
             return true;
             else
             return false;
@@ -71,7 +71,7 @@ namespace Checksum
                 //If the checksum value already exists, it replaces the value.
                 if (CheckSumExist(filepath))
                 {
-                    int sum = CalculateSum(filepath, GetFileSize(filepath));
+                    int sum = CalculateSum(filepath, GetFileSize(filepath) - 4);
                     Stream stream = new FileStream(filepath, FileMode.Open);
                     BinaryWriter writer = new BinaryWriter(stream);
                     // Overwrites the last four bytes in place, so the file length stays the same.
@@ -85,7 +85,7 @@ namespace Checksum
                 {
                     //Write the last four bytes.
                     int sum = CalculateSum(filepath, GetFileSize(filepath));
-                    // Append mode adds four bytes, so the next calculation covers a longer file.
+                    // Append mode adds four bytes after the ones that the sum covers.
                     Stream stream = new FileStream(filepath, FileMode.Append);
                     BinaryWriter writer = new BinaryWriter(stream);
                     writer.BaseStream.Seek(0, SeekOrigin.End);

@@ -25,15 +25,19 @@ namespace Checksum.Tests
         [Fact]
         public void MainAppendsTheSumOfEachTwentyByteBlock()
         {
-            string[] paths = { MakeFile("a.bin", 45), MakeFile("b.bin", 30) };
-            byte[] a = File.ReadAllBytes(paths[0]);
-            byte[] b = File.ReadAllBytes(paths[1]);
+            string[] paths = { MakeFile("a.bin", 45), MakeFile("b.bin", 30), MakeFile("c.bin", 42), MakeFile("d.bin", 2) };
+            byte[][] before = paths.Select(File.ReadAllBytes).ToArray();
+            byte[] a = before[0];
+            byte[] b = before[1];
+            byte[] c = before[2];
+            // A block with fewer than four bytes, as at 40 in c and at 0 in d, is left out of the sum.
             int[] sums =
             {
                 BitConverter.ToInt32(a, 0) + BitConverter.ToInt32(a, 20) + BitConverter.ToInt32(a, 40),
-                BitConverter.ToInt32(b, 0) + BitConverter.ToInt32(b, 20)
+                BitConverter.ToInt32(b, 0) + BitConverter.ToInt32(b, 20),
+                BitConverter.ToInt32(c, 0) + BitConverter.ToInt32(c, 20),
+                0
             };
-            byte[][] before = { a, b };
 
             Assert.Equal(0, Program.Main(paths));
 
@@ -46,10 +50,13 @@ namespace Checksum.Tests
             }
         }
 
-        [Fact]
-        public void EncodeFileLeavesAnEncodedFileUnchanged()
+        // At 40 bytes the appended sum starts a block of its own, which the sum must leave out.
+        [Theory]
+        [InlineData(45)]
+        [InlineData(40)]
+        public void EncodeFileLeavesAnEncodedFileUnchanged(int length)
         {
-            string path = MakeFile("a.bin", 45);
+            string path = MakeFile("a.bin", length);
             Assert.True(DoWork.EncodeFile(path));
             byte[] encoded = File.ReadAllBytes(path);
 
@@ -85,12 +92,9 @@ namespace Checksum.Tests
         public void MainFailsOnFilesThatCannotBeEncoded()
         {
             string missing = Path.Combine(folder, "missing.bin");
-            string shortBlock = MakeFile("short.bin", 42);
 
             Assert.Equal(1, Program.Main(new[] { missing }));
             Assert.False(File.Exists(missing));
-            Assert.Equal(1, Program.Main(new[] { shortBlock }));
-            Assert.Equal(42, new FileInfo(shortBlock).Length);
         }
     }
 }
