@@ -9,8 +9,8 @@ namespace Checksum
         // Calculate the sum of a file
         public static int CalculateSum(string filepath, int size)
         {
-            Int32 num = 0;
-            Int32 num2 = 0;
+            Int32 value = 0;
+            Int32 sum = 0;
             using (BinaryReader reader = new BinaryReader(File.Open(filepath, FileMode.Open)))
             {
                 //Check all the blocks until final position.
@@ -21,15 +21,15 @@ namespace Checksum
                     reader.BaseStream.Seek(i, SeekOrigin.Begin);
                     // ReadInt32 reads four bytes little-endian and throws EndOfStreamException if
                     // fewer than four bytes remain past the offset.
-                    num = reader.ReadInt32();
+                    value = reader.ReadInt32();
                     // Addition is unchecked by default, so the sum wraps on overflow instead of
                     // throwing.
-                    num2 += num;
+                    sum += value;
                 }
                 reader.Close();
             }
 
-            return num2;
+            return sum;
         }
 
         // Get the file size.
